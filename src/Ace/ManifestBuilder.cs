@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using Ace.Manifests;
+using Bootstrap;
+using Strings;
+
+namespace Ace
+{
+    /// <summary>
+    /// Collects the library manifest as a string-keyed dictionary.
+    /// </summary>
+    internal class ManifestBuilder
+	{
+		private readonly Dictionary<string, object> manifest;
+
+		public ManifestBuilder(
+			string name,
+			string version,
+			object exports)
+		{
+			manifest = new Dictionary<string, object>();
+
+			manifest[StringTable.GetStringResource0()] = StringTable.GetStringResource1();
+			manifest[StringTable.GetStringResource2()] = new LibraryManifestLibraryProperties(name, version);
+			// Exports are stored as given, with no copy.
+			manifest[StringTable.GetStringResource3()] = exports;
+		}
+
+		[ScriptName(PreserveCase=true)]
+		public Dictionary<string, object> Build()
+		{
+			// The initialiser entry is written on every Build call, so repeated calls overwrite it
+			// and all return the same dictionary.
+			manifest[StringTable.GetStringResource4()] = ManifestSection.CreateInitialiser();
+			return manifest;
+		}
+	}
+}

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using Ace.Variants.Configuration.Application;
+using Strings;
+
+namespace Ace.Variants
+{
+	/// <summary>
+	/// Holds the variants of one type, keyed by variant name; at most one entry per name.
+	/// </summary>
+	public class VariantTypeModel
+	{
+		private readonly string name;
+		private readonly Dictionary<string, VariantConfiguration> variants;
+
+		public VariantTypeModel(
+			string name)
+		{
+			this.name = name;
+			variants = new Dictionary<string, VariantConfiguration>();
+		}
+
+		/// <summary>
+		/// Incoming non-null fields replace stored ones; e.g. stored Skin "a", Package "p" plus
+		/// incoming Skin "b", Package null gives Skin "b", Package "p".
+		/// </summary>
+		public void OverrideVariant(VariantConfiguration variant)
+		{
+			if (HasVariant(variant.VariantName))
+			{
+				var oldVariant = GetVariant(variant.VariantName);
+				variant = Merge(
+					oldVariant,
+					variant);
+			}
+
+			variants[variant.VariantName] = variant;
+		}
+
+		/// <summary>
+		/// Stored non-null fields win over incoming ones; stored Skin "a" plus incoming Skin "b"
+		/// keeps "a", but an incoming Package fills a stored null.
+		/// </summary>
+		public void ExtendVariant(VariantConfiguration variant)
+		{
+			if (HasVariant(variant.VariantName))
+			{
+				var oldVariant = GetVariant(variant.VariantName);
+				variant = Merge(
+					variant,
+					oldVariant);
+			}
+
+			variants[variant.VariantName] = variant;
+		}
+
+		public VariantConfiguration GetVariant(string variantName)
+		{
+			if (!HasVariant(variantName))
+			{
+				return null;
+			}
+
+			var variant = variants[variantName];
+
+			return variant;
+		}
+
+		public Dictionary<string, VariantConfiguration> GetAllVariants()
+		{
+			// Returns a shallow copy, so adding or removing keys does not change this model,
+			// though the configurations are shared.
+			var clone = DictionaryUtils.ShallowClone(variants);
+			return clone;
+		}
+
+		public bool HasVariant(string variantName)
+		{
+			var containsKey = variants.ContainsKey(variantName);
+			return containsKey;
+		}
+
+		/// <summary>
+		/// Copies references only; CustomisationModel is shared with the source. VariantId is not
+		/// copied, so the clone's VariantId falls back to VariantName.
+		/// </summary>
+		private VariantConfiguration Clone(VariantConfiguration configuration)
+		{
+			var clone = new VariantConfiguration();
+			clone.Type = configuration.Type;
+			clone.VariantName = configuration.VariantName;
+			clone.FactoryConfiguration = configuration.FactoryConfiguration;
+			clone.CustomisationModel = configuration
+				.CustomisationModel;
+			clone.Package = configuration.Package;
+			clone.Skin = configuration.Skin;
+			return clone;
+		}
+
+		/// <summary>
+		/// Starts from the first argument and overlays each non-null field of the second. Throws
+		/// when the type or name differ.
+		/// </summary>
+		private VariantConfiguration Merge(VariantConfiguration variant, VariantConfiguration clone)
+		{
+			if (variant.Type != clone.Type)
+			{
+				throw new System.Exception(StringTable.GetStringResource5());
+			}
+
+			if (variant.VariantName != clone.VariantName)
+			{
+				throw new System.Exception(StringTable.GetStringResource6());
+			}
+
+			VariantConfiguration cloneVariant = Clone(variant);
+
+			if (clone.FactoryConfiguration != null)
+			{
+				cloneVariant.FactoryConfiguration = clone.FactoryConfiguration;
+			}
+
+			if (clone.CustomisationModel != null)
+			{
+				cloneVariant.CustomisationModel = clone.CustomisationModel;
+			}
+
+			if (clone.Package != null)
+			{
+				cloneVariant.Package = clone.Package;
+			}
+
+			if (clone.Skin != null)
+			{
+				cloneVariant.Skin = clone.Skin;
+			}
+
+			return cloneVariant;
+		}
+	}
+}

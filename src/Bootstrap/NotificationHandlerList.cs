@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using Ace.Core.Lifetime;
+using Ace.Core.Notifications;
+
+namespace Bootstrap
+{
+    /// <summary>
+    /// Queue of observers held until a lifetime manager exists; one entry per handler.
+    /// </summary>
+    internal class NotificationHandlerList
+	{
+		private const int NotFound = -1;
+
+		private readonly List<NotificationHandlerEntry> entries;
+		
+		public int Count()
+		{
+			return entries.Count;
+		}
+
+		public NotificationHandlerList()
+		{
+			entries = new List<NotificationHandlerEntry>();
+		}
+
+		public void Add(
+			EventHandler<Ace.Core.Notifications.NotificationHandlerEventArgs> observer,
+			Action<ILifetimeManager, EventHandler<NotificationHandlerEventArgs>> subscriber)
+		{
+			// Duplicate handlers are ignored; the first subscriber given for a handler is kept.
+			int index = IndexOf(observer);
+
+			if (index >= 0)
+			{
+				return;
+			}
+
+			var forwarder = new NotificationHandlerEntry(observer, subscriber);
+			entries.Add(forwarder);
+		}
+
+		public void Remove(EventHandler<Ace.Core.Notifications.NotificationHandlerEventArgs> observer)
+		{
+			int index = IndexOf(observer);
+
+			// Removing an unknown or null handler does nothing.
+			if (index <= NotFound)
+			{
+				return;
+			}
+
+			entries.RemoveAt(index);
+		}
+		
+		public void AttachAll(ILifetimeManager manager)
+		{
+			for (int i = 0, l = entries.Count; i < l; i++)
+			{
+				var forwarder = entries[i];
+				forwarder.Subscribe(manager);
+			}
+
+			// Empties the queue after attaching, so each entry is attached at most once.
+			Clear();
+		}
+
+		public void Clear()
+		{
+			entries.Clear();
+		}
+
+		private int IndexOf(EventHandler<Ace.Core.Notifications.NotificationHandlerEventArgs> observer)
+		{
+			// A null observer is never found, so Add always stores it and Remove ignores it.
+			if (observer == null)
+			{
+				return -1;
+			}
+
+			for (int i = 0, l = entries.Count; i < l; i++)
+			{
+				var forwarder = entries[i];
+
+				if (forwarder.GetHandler() == observer)
+				{
+					return i;
+				}
+			}
+
+			return -1;
+		}
+	}
+}
