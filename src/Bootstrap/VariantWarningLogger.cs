@@ -49,8 +49,8 @@ namespace Bootstrap
     {
       logger.Warn(message,
                   StringTable.GetLoggerCategory(),
-                  variantBuildModel.VariantType,
                   variantBuildModel.VariantName,
+                  variantBuildModel.VariantType,
                   FormatParentName(variantBuildModel.ParentName)
                  );
     }

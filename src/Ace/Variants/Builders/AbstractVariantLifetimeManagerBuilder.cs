@@ -1,7 +1,6 @@
 namespace Ace.Variants.Builders
 {
   using System;
-  using Ace.Core.Exceptions;
   using Ace.Core.Lifetime;
   using Ace.Core.Lifetime.Builders;
   using Ace.Core.Services;
