@@ -22,7 +22,7 @@ using Strings;
 
 var library = typeof(ServiceVariantsProxy).Assembly;
 var manifest = new ManifestBuilder(library.GetName().Name, library.GetName().Version.ToString(), library.GetExportedTypes()).Build();
-var initialise = (Action<ILibraryContext>) manifest[StringTable.GetStringResource4()];
+var initialise = (Action<ILibraryContext>) manifest[StringTable.GetManifestInitialiserKey()];
 
 var settingsFile = Path.GetFullPath(args[0]);
 var availability = new ResourceAvailabilityProvider();
@@ -37,7 +37,7 @@ services.AddVariants();
 ReadonlyContainer.Instance = services.BuildServiceProvider();
 
 var settings = new ApplicationSettings();
-settings.SetSection(StringTable.GetStringResource12(), JsonSerializer.Deserialize<VariantConfiguration[]>(File.ReadAllText(settingsFile)));
+settings.SetSection(StringTable.GetVariantsSectionName(), JsonSerializer.Deserialize<VariantConfiguration[]>(File.ReadAllText(settingsFile)));
 var configurator = new ApplicationConfigurator();
 configurator.ConfigureVariants();
 configurator.Configure(settings, ReadonlyContainer.Instance);

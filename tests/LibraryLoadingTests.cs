@@ -21,10 +21,10 @@ namespace Ace.Variants.Tests
 
 			Assert.Equal(4, manifest.Count);
 			Assert.Equal(StringTable.GetStringResource1(), manifest[StringTable.GetStringResource0()]);
-			var properties = Assert.IsType<LibraryManifestLibraryProperties>(manifest[StringTable.GetStringResource2()]);
+			var properties = Assert.IsType<LibraryManifestLibraryProperties>(manifest[StringTable.GetManifestLibraryKey()]);
 			Assert.Equal(("Ace.Variants", "1.2.3"), (properties.Name, properties.Version));
-			Assert.Same(exports, manifest[StringTable.GetStringResource3()]);
-			var initialiser = Assert.IsType<Action<ILibraryContext>>(manifest[StringTable.GetStringResource4()]);
+			Assert.Same(exports, manifest[StringTable.GetManifestExportsKey()]);
+			var initialiser = Assert.IsType<Action<ILibraryContext>>(manifest[StringTable.GetManifestInitialiserKey()]);
 			Assert.Equal(typeof(LibraryInitialiser).GetMethod(nameof(LibraryInitialiser.Initialise)), initialiser.Method);
 		}
 

@@ -50,7 +50,7 @@ namespace Ace.Variants.Tests
 			Services.AddKeyedTransient<object>(Alias, (_, _) => new ServiceConfiguration());
 
 			var manifest = new ManifestBuilder("Ace.Variants", "1.0.0", null).Build();
-			((Action<ILibraryContext>) manifest[StringTable.GetStringResource4()])(new LibraryContext(Services));
+			((Action<ILibraryContext>) manifest[StringTable.GetManifestInitialiserKey()])(new LibraryContext(Services));
 			Services.AddVariants();
 			ReadonlyContainer.Instance = Provider = Services.BuildServiceProvider();
 		}
@@ -60,7 +60,7 @@ namespace Ace.Variants.Tests
 		public void Configure(VariantConfiguration[] variants)
 		{
 			var settings = new ApplicationSettings();
-			settings.SetSection(StringTable.GetStringResource12(), variants);
+			settings.SetSection(StringTable.GetVariantsSectionName(), variants);
 			var configurator = new ApplicationConfigurator();
 			configurator.ConfigureVariants();
 			configurator.Configure(settings, Provider);

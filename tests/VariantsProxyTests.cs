@@ -53,7 +53,7 @@ namespace Ace.Variants.Tests
 
 			var error = Assert.Throws<Exception>(() => model.ExtendVariant(new VariantConfiguration { Type = "Other", VariantName = "A" }));
 
-			Assert.Equal(StringTable.GetStringResource5(), error.Message);
+			Assert.Equal(StringTable.GetTypeMismatchMessage(), error.Message);
 		}
 
 		[Fact]

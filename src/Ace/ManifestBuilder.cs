@@ -20,9 +20,9 @@ namespace Ace
 			manifest = new Dictionary<string, object>();
 
 			manifest[StringTable.GetStringResource0()] = StringTable.GetStringResource1();
-			manifest[StringTable.GetStringResource2()] = new LibraryManifestLibraryProperties(name, version);
+			manifest[StringTable.GetManifestLibraryKey()] = new LibraryManifestLibraryProperties(name, version);
 			// Exports are stored as given, with no copy.
-			manifest[StringTable.GetStringResource3()] = exports;
+			manifest[StringTable.GetManifestExportsKey()] = exports;
 		}
 
 		[ScriptName(PreserveCase=true)]
@@ -30,7 +30,7 @@ namespace Ace
 		{
 			// The initialiser entry is written on every Build call, so repeated calls overwrite it
 			// and all return the same dictionary.
-			manifest[StringTable.GetStringResource4()] = ManifestSection.CreateInitialiser();
+			manifest[StringTable.GetManifestInitialiserKey()] = ManifestSection.CreateInitialiser();
 			return manifest;
 		}
 	}

@@ -78,27 +78,27 @@ namespace Strings
       return cachedStrings[1] ?? Decode(1, 15, 6);
     }
 
-    public static string GetStringResource2()
+    public static string GetManifestLibraryKey()
     {
       return cachedStrings[2] ?? Decode(2, 21, 17);
     }
 
-    public static string GetStringResource3()
+    public static string GetManifestExportsKey()
     {
       return cachedStrings[3] ?? Decode(3, 38, 3);
     }
 
-    public static string GetStringResource4()
+    public static string GetManifestInitialiserKey()
     {
       return cachedStrings[4] ?? Decode(4, 41, 11);
     }
 
-    public static string GetStringResource5()
+    public static string GetTypeMismatchMessage()
     {
       return cachedStrings[5] ?? Decode(5, 52, 44);
     }
 
-    public static string GetStringResource6()
+    public static string GetNameMismatchMessage()
     {
       return cachedStrings[6] ?? Decode(6, 96, 44);
     }
@@ -128,7 +128,7 @@ namespace Strings
       return cachedStrings[11] ?? Decode(11, 351, 18);
     }
 
-    public static string GetStringResource12()
+    public static string GetVariantsSectionName()
     {
       return cachedStrings[12] ?? Decode(12, 369, 15);
     }
@@ -138,7 +138,7 @@ namespace Strings
       return cachedStrings[13] ?? Decode(13, 384, 7);
     }
 
-    public static string GetStringResource14()
+    public static string GetServiceVariantsProxyName()
     {
       return cachedStrings[14] ?? Decode(14, 391, 20);
     }

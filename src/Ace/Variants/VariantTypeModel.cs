@@ -105,12 +105,12 @@ namespace Ace.Variants
 		{
 			if (variant.Type != clone.Type)
 			{
-				throw new System.Exception(StringTable.GetStringResource5());
+				throw new System.Exception(StringTable.GetTypeMismatchMessage());
 			}
 
 			if (variant.VariantName != clone.VariantName)
 			{
-				throw new System.Exception(StringTable.GetStringResource6());
+				throw new System.Exception(StringTable.GetNameMismatchMessage());
 			}
 
 			VariantConfiguration cloneVariant = Clone(variant);

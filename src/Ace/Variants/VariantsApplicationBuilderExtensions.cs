@@ -33,7 +33,7 @@ namespace Ace.Variants
 					var services = ctx.Services;
 
 					var variants = config
-						.GetSection<VariantConfiguration[]>(StringTable.GetStringResource12());
+						.GetSection<VariantConfiguration[]>(StringTable.GetVariantsSectionName());
 
 					// A missing or empty settings section leaves the proxy untouched.
 					if (ArrayUtils.IsNullOrEmpty(variants))

@@ -10,7 +10,7 @@ namespace Ace.Variants.Services
 		/// <summary>
 		/// Uses a string resource as proxy name, not the NAME constant.
 		/// </summary>
-		public ServiceVariantsProxy() : base(StringTable.GetStringResource14())
+		public ServiceVariantsProxy() : base(StringTable.GetServiceVariantsProxyName())
 		{
 		}
 	}
