@@ -18,8 +18,7 @@ namespace Bootstrap
 
 			// Registers the builder factory as a singleton, so one instance serves every resolve
 			// from this container.
-			ServiceCollectionServiceExtensions.AddSingleton(
-				ilc.CoreContext.Container,
+			ilc.CoreContext.Container.AddSingleton(
 				typeof(IServiceVariantLifetimeManagerBuilderFactory),
 				typeof(ServiceVariantLifetimeManagerBuilderFactory));
 		}

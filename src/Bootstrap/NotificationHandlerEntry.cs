@@ -9,7 +9,7 @@ namespace Bootstrap
     /// </summary>
     internal struct NotificationHandlerEntry
 	{
-		private readonly System.EventHandler<NotificationHandlerEventArgs> handler;
+		private readonly EventHandler<NotificationHandlerEventArgs> handler;
 		private readonly Action<ILifetimeManager, EventHandler<NotificationHandlerEventArgs>> subscriber;
 
 		public EventHandler<NotificationHandlerEventArgs> GetHandler()

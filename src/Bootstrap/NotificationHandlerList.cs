@@ -25,7 +25,7 @@ namespace Bootstrap
 		}
 
 		public void Add(
-			EventHandler<Ace.Core.Notifications.NotificationHandlerEventArgs> observer,
+			EventHandler<NotificationHandlerEventArgs> observer,
 			Action<ILifetimeManager, EventHandler<NotificationHandlerEventArgs>> subscriber)
 		{
 			// Duplicate handlers are ignored; the first subscriber given for a handler is kept.
@@ -40,7 +40,7 @@ namespace Bootstrap
 			entries.Add(forwarder);
 		}
 
-		public void Remove(EventHandler<Ace.Core.Notifications.NotificationHandlerEventArgs> observer)
+		public void Remove(EventHandler<NotificationHandlerEventArgs> observer)
 		{
 			int index = IndexOf(observer);
 
@@ -70,7 +70,7 @@ namespace Bootstrap
 			entries.Clear();
 		}
 
-		private int IndexOf(EventHandler<Ace.Core.Notifications.NotificationHandlerEventArgs> observer)
+		private int IndexOf(EventHandler<NotificationHandlerEventArgs> observer)
 		{
 			// A null observer is never found, so Add always stores it and Remove ignores it.
 			if (observer == null)

@@ -61,23 +61,19 @@ namespace Ace.Variants
 				return null;
 			}
 
-			var variant = variants[variantName];
-
-			return variant;
+			return variants[variantName];
 		}
 
 		public Dictionary<string, VariantConfiguration> GetAllVariants()
 		{
 			// Returns a shallow copy, so adding or removing keys does not change this model,
 			// though the configurations are shared.
-			var clone = DictionaryUtils.ShallowClone(variants);
-			return clone;
+			return DictionaryUtils.ShallowClone(variants);
 		}
 
 		public bool HasVariant(string variantName)
 		{
-			var containsKey = variants.ContainsKey(variantName);
-			return containsKey;
+			return variants.ContainsKey(variantName);
 		}
 
 		/// <summary>
@@ -105,12 +101,12 @@ namespace Ace.Variants
 		{
 			if (variant.Type != clone.Type)
 			{
-				throw new System.Exception(StringTable.GetTypeMismatchMessage());
+				throw new Exception(StringTable.GetTypeMismatchMessage());
 			}
 
 			if (variant.VariantName != clone.VariantName)
 			{
-				throw new System.Exception(StringTable.GetNameMismatchMessage());
+				throw new Exception(StringTable.GetNameMismatchMessage());
 			}
 
 			VariantConfiguration cloneVariant = Clone(variant);

@@ -13,8 +13,7 @@ namespace Ace.Variants.Factories
 		public IVariantLifetimeManagerBuilder CreateBuilder(
 			IDisposableContainer disposableContainer)
 		{
-			var serviceLifetimeManagerBuilder = new ServiceVariantLifetimeManagerBuilder(disposableContainer);
-			return serviceLifetimeManagerBuilder;
+			return new ServiceVariantLifetimeManagerBuilder(disposableContainer);
 		}
     }
 }

@@ -16,7 +16,7 @@ namespace Ace.Variants.Lifetime
 	{
 		public bool IsAvailable
 		{
-			get { return (object) lifetimeManager != null; }
+			get { return lifetimeManager != null; }
 		}
 
 		public VariantBuildCompleteDelegate OnManagerAvailable
@@ -98,7 +98,7 @@ namespace Ace.Variants.Lifetime
 				{
 					// Nothing is subscribed before the manager exists, so an empty array is
 					// returned.
-					return (string[]) (object[]) ArrayUtils.Empty();
+					return (string[]) ArrayUtils.Empty();
 				}
 
 				return ((ISubscribableNotificationHandler) lifetimeManager).SubscribedNotifications;
