@@ -75,7 +75,7 @@ namespace Bootstrap
 			// A null observer is never found, so Add always stores it and Remove ignores it.
 			if (observer == null)
 			{
-				return -1;
+				return NotFound;
 			}
 
 			for (int i = 0, l = entries.Count; i < l; i++)
@@ -88,7 +88,7 @@ namespace Bootstrap
 				}
 			}
 
-			return -1;
+			return NotFound;
 		}
 	}
 }
