@@ -10,15 +10,15 @@ namespace Bootstrap
     internal class LibraryInitialiser
 	{
 		[RegisterLibraryInitialiser]
-		public static void Initialise(ILibraryContext ilc)
+		public static void Initialise(ILibraryContext libraryContext)
 		{
 			// Runs before the factory registration, so anything ContainerSetup adds is present
 			// first.
-			ContainerSetup.ConfigureContainer(ilc.CoreContext.Container);
+			ContainerSetup.ConfigureContainer(libraryContext.CoreContext.Container);
 
 			// Registers the builder factory as a singleton, so one instance serves every resolve
 			// from this container.
-			ilc.CoreContext.Container.AddSingleton(
+			libraryContext.CoreContext.Container.AddSingleton(
 				typeof(IServiceVariantLifetimeManagerBuilderFactory),
 				typeof(ServiceVariantLifetimeManagerBuilderFactory));
 		}

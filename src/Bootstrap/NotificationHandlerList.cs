@@ -36,8 +36,8 @@ namespace Bootstrap
 				return;
 			}
 
-			var forwarder = new NotificationHandlerEntry(observer, subscriber);
-			entries.Add(forwarder);
+			var entry = new NotificationHandlerEntry(observer, subscriber);
+			entries.Add(entry);
 		}
 
 		public void Remove(EventHandler<NotificationHandlerEventArgs> observer)
@@ -57,8 +57,8 @@ namespace Bootstrap
 		{
 			for (int i = 0, l = entries.Count; i < l; i++)
 			{
-				var forwarder = entries[i];
-				forwarder.Subscribe(manager);
+				var entry = entries[i];
+				entry.Subscribe(manager);
 			}
 
 			// Empties the queue after attaching, so each entry is attached at most once.
@@ -80,9 +80,9 @@ namespace Bootstrap
 
 			for (int i = 0, l = entries.Count; i < l; i++)
 			{
-				var forwarder = entries[i];
+				var entry = entries[i];
 
-				if (forwarder.GetHandler() == observer)
+				if (entry.GetHandler() == observer)
 				{
 					return i;
 				}

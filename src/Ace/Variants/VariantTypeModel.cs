@@ -97,38 +97,38 @@ namespace Ace.Variants
 		/// Starts from the first argument and overlays each non-null field of the second. Throws
 		/// when the type or name differ.
 		/// </summary>
-		private VariantConfiguration Merge(VariantConfiguration variant, VariantConfiguration clone)
+		private VariantConfiguration Merge(VariantConfiguration variant, VariantConfiguration overlay)
 		{
-			if (variant.Type != clone.Type)
+			if (variant.Type != overlay.Type)
 			{
 				throw new Exception(StringTable.GetTypeMismatchMessage());
 			}
 
-			if (variant.VariantName != clone.VariantName)
+			if (variant.VariantName != overlay.VariantName)
 			{
 				throw new Exception(StringTable.GetNameMismatchMessage());
 			}
 
 			VariantConfiguration cloneVariant = Clone(variant);
 
-			if (clone.FactoryConfiguration != null)
+			if (overlay.FactoryConfiguration != null)
 			{
-				cloneVariant.FactoryConfiguration = clone.FactoryConfiguration;
+				cloneVariant.FactoryConfiguration = overlay.FactoryConfiguration;
 			}
 
-			if (clone.CustomisationModel != null)
+			if (overlay.CustomisationModel != null)
 			{
-				cloneVariant.CustomisationModel = clone.CustomisationModel;
+				cloneVariant.CustomisationModel = overlay.CustomisationModel;
 			}
 
-			if (clone.Package != null)
+			if (overlay.Package != null)
 			{
-				cloneVariant.Package = clone.Package;
+				cloneVariant.Package = overlay.Package;
 			}
 
-			if (clone.Skin != null)
+			if (overlay.Skin != null)
 			{
-				cloneVariant.Skin = clone.Skin;
+				cloneVariant.Skin = overlay.Skin;
 			}
 
 			return cloneVariant;

@@ -369,27 +369,27 @@ namespace Ace.Variants.Lifetime
 			subscriber(lifetimeManager, observer);
 		}
 
-		private static void SubscribeNotificationAdded(ILifetimeManager manager, EventHandler<NotificationHandlerEventArgs> v)
+		private static void SubscribeNotificationAdded(ILifetimeManager manager, EventHandler<NotificationHandlerEventArgs> observer)
 		{
-			((IObservableNotificationHandler) manager).NotificationAdded += v;
+			((IObservableNotificationHandler) manager).NotificationAdded += observer;
 		}
 
 		private static void UnsubscribeNotificationAdded(ILifetimeManager manager,
-			EventHandler<NotificationHandlerEventArgs> v)
+			EventHandler<NotificationHandlerEventArgs> observer)
 		{
-			((IObservableNotificationHandler) manager).NotificationAdded -= v;
+			((IObservableNotificationHandler) manager).NotificationAdded -= observer;
 		}
 
 		private static void SubscribeNotificationRemoved(ILifetimeManager manager,
-			EventHandler<NotificationHandlerEventArgs> v)
+			EventHandler<NotificationHandlerEventArgs> observer)
 		{
-			((IObservableNotificationHandler) manager).NotificationRemoved += v;
+			((IObservableNotificationHandler) manager).NotificationRemoved += observer;
 		}
 
 		private static void UnsubscribeNotificationRemoved(ILifetimeManager manager,
-			EventHandler<NotificationHandlerEventArgs> v)
+			EventHandler<NotificationHandlerEventArgs> observer)
 		{
-			((IObservableNotificationHandler) manager).NotificationRemoved -= v;
+			((IObservableNotificationHandler) manager).NotificationRemoved -= observer;
 		}
 	}
 }
